@@ -7,6 +7,192 @@ using TalroVel.MiForms.CDISC;
 
 namespace CDISC_DataPalette
 {
+    #region ODM element
+    /// <summary>
+    /// class OperationalDataModel, representing 
+    /// CDISC_2_0, ODM root element
+    /// Contains child element: Study
+    /// </summary>
+    public class OperationalDataModel
+    {
+        //Attributes
+        private oid _FileOID;
+        private FileType _ODM_FileType;
+        private string _Description;
+        private datetime _CreationDateTime;
+
+        //Element lists
+        private List<Study> _StudyList_Ele;
+
+        //set and get for attributes
+        public oid FileOID
+        {
+            get { return _FileOID; }
+            set { _FileOID = value; }
+        }
+        public FileType ODM_FileType
+        {
+            get { return _ODM_FileType; }
+            set { _ODM_FileType = value; }
+        }
+        public string Description
+        {
+            get { return _Description; }
+            set { _Description = value; }
+        }
+        public datetime CreationDateTime
+        {
+            get { return _CreationDateTime; }
+            set { _CreationDateTime = value; }
+        }
+
+        //set and get for element list
+        public List<Study> StudyList_Ele
+        {
+            get { return _StudyList_Ele; }
+            set { _StudyList_Ele = value; }
+        }
+
+        public OperationalDataModel()
+        {
+            _FileOID = new oid();
+            _ODM_FileType = new FileType();
+            _Description = "";
+            _CreationDateTime = new datetime();
+
+            _StudyList_Ele = new List<Study>();
+        }
+    }//ODM element
+    #endregion
+
+    #region Study element
+    /// <summary>
+    /// class Study, representing 
+    /// CDISC_2_0, Study element, stored in the ODM
+    /// Contains child element: MetaDataVersion
+    /// </summary>
+    public class Study
+    {
+        //Attributes
+        private oid _OID;
+
+        //Element lists
+        private List<MetaDataVersion> _MetaDataVersions;
+
+        //set and get for attributes
+        public oid OID
+        {
+            get { return _OID; }
+            set { _OID = value; }
+        }
+
+        //set and get for element list
+        public List<MetaDataVersion> MetaDataVersions
+        {
+            get { return _MetaDataVersions; }
+            set { _MetaDataVersions = value; }
+        }
+
+        public Study()
+        {
+            _OID = new oid();
+
+            _MetaDataVersions = new List<MetaDataVersion>();
+        }
+    }//Study element
+    #endregion
+
+    #region StudyEvent element
+    /// <summary>
+    /// class StudyEvent, representing 
+    /// CDISC_2_0, StudyEvent element, stored in a metadataversion
+    /// Contains child element: CaseReportForm
+    /// </summary>
+    public class StudyEvent
+    {
+        /// <summary>
+        /// Attributes come from StudyEventRef (StudyEventOID, OrderNumber, Mandatory) and from
+        /// StudyEventDef (OID, Name, Repeating, Type) on the same instance.
+        /// </summary>
+        private oidref _StudyEventOID_Attr;
+        private Int32 _OrderNumber;
+        private YesOrNo _Mandatory_Attr;
+        private oid _OID_Attr;
+        private name _Name_Attr;
+        private YesOrNo _Repeating_Attr;
+        private EventType _EventType_Attr;
+
+        //Element lists
+        private List<CaseReportForm> _CRF_Ele;
+
+        //set and get for attributes
+        public oidref StudyEventOID_Attr
+        {
+            get { return _StudyEventOID_Attr; }
+            set { _StudyEventOID_Attr = value; }
+        }
+        public Int32 OrderNumber
+        {
+            get { return _OrderNumber; }
+            set { _OrderNumber = value; }
+        }
+        public YesOrNo Mandatory_Attr
+        {
+            get { return _Mandatory_Attr; }
+            set { _Mandatory_Attr = value; }
+        }
+        public oid OID_Attr
+        {
+            get { return _OID_Attr; }
+            set { _OID_Attr = value; }
+        }
+        public name Name_Attr
+        {
+            get { return _Name_Attr; }
+            set { _Name_Attr = value; }
+        }
+        public YesOrNo Repeating_Attr
+        {
+            get { return _Repeating_Attr; }
+            set { _Repeating_Attr = value; }
+        }
+        public EventType EventType_Attr
+        {
+            get { return _EventType_Attr; }
+            set { _EventType_Attr = value; }
+        }
+
+        //set and get for element list
+        public List<CaseReportForm> CRF_Ele
+        {
+            get { return _CRF_Ele; }
+            set { _CRF_Ele = value; }
+        }
+
+        public StudyEvent()
+        {
+            _StudyEventOID_Attr = new oidref();
+            _OrderNumber = 0;
+            _Mandatory_Attr = new YesOrNo();
+            _OID_Attr = new oid();
+            _Name_Attr = new name();
+            _Repeating_Attr = new YesOrNo();
+            _EventType_Attr = new EventType();
+
+            _CRF_Ele = new List<CaseReportForm>();
+        }
+    }//StudyEvent element
+    #endregion
+
+    #region Details element
+    /// <summary>
+    /// class RequiredDetails, the type of CaseReportForm.Details
+    /// </summary>
+    public class RequiredDetails
+    {
+    }//Details element
+    #endregion
+
     #region Form element
     /// <summary>
     /// class CaseReportForm, representing 
