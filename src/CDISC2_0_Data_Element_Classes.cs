@@ -267,14 +267,13 @@ namespace CDISC_DataPalette
         }
 
         /// <summary>
-        /// Compares oid objects with the default reference Equals, so it matches only the same
-        /// instance, never an equal OID string.
+        /// Compares the OID strings, so an equal OID held by another oid instance matches.
         /// </summary>
         public ItemGroup GetIGroup(oid oid)
         {
             foreach (ItemGroup i in ItemGroups_Ele)
             {
-                if (i.OID_Attr.Equals(oid))
+                if (i.OID_Attr.OID.Equals(oid.OID))
                     return i;
             }
             return null;
@@ -419,13 +418,13 @@ namespace CDISC_DataPalette
             _Items_Ele = new List<Item>();
         }
         /// <summary>
-        /// Uses reference equality on oid objects, like CaseReportForm.GetIGroup.
+        /// Compares the OID strings, like CaseReportForm.GetIGroup.
         /// </summary>
         public Item GetItem(oid oid)
         {
             foreach (Item i in Items_Ele)
             {
-                if (i.OID_Attr.Equals(oid))
+                if (i.OID_Attr.OID.Equals(oid.OID))
                     return i;
             }
             return null;

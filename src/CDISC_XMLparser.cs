@@ -30,12 +30,11 @@ namespace CDISC_DataPalette
             CaseReportForm CRF = new CaseReportForm();
             ItemGroup IG = new ItemGroup();
             Item I = new Item();
+            string orgrPath = Environment.CurrentDirectory;
             try
             {
-                string orgrPath = Environment.CurrentDirectory;
-                // Changes the process-wide working directory to the file's folder. It is never
-                // restored in this method, so later relative paths resolve against the study
-                // file's folder.
+                // Changes the process-wide working directory to the file's folder. The finally
+                // block below restores it on every path out of this method.
                 Environment.CurrentDirectory = System.IO.Path.GetDirectoryName(CDISC_XML_filePath);
                 //open file,load the document to the node list
 
@@ -344,6 +343,10 @@ namespace CDISC_DataPalette
                 // File, XML syntax and root-attribute errors all end here silently with null.
                 return null;
             }
+            finally
+            {
+                Environment.CurrentDirectory = orgrPath;
+            }
             return ODM;
         }//parse
         /// <summary>
@@ -388,9 +391,7 @@ namespace CDISC_DataPalette
             if (ODM.StudyList_Ele.Count > 0)
             {
                 Study stud = ODM.StudyList_Ele[StudyNum];
-                // Indexes metadata versions by the study counter, 0. This throws if the first
-                // Study has no MetaDataVersion, and the value is overwritten in the loop anyway.
-                MetaDataVersion mdv = stud.MetaDataVersions[StudyNum];
+                MetaDataVersion mdv;
 
                 foreach (Study S in ODM.StudyList_Ele)
                 {
