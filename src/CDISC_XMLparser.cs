@@ -38,12 +38,11 @@ namespace CDISC_DataPalette
                 Environment.CurrentDirectory = System.IO.Path.GetDirectoryName(CDISC_XML_filePath);
                 //open file,load the document to the node list
 
-                FileStream file = File.OpenRead(CDISC_XML_filePath);
                 XmlDocument xmlDoc = new XmlDocument();
 
-                // The stream opened above is never closed on any path, so the file handle stays
-                // open until finalization.
-                xmlDoc.Load(file);
+                // The stream is closed as soon as the document is loaded, or fails to load.
+                using (FileStream file = File.OpenRead(CDISC_XML_filePath))
+                    xmlDoc.Load(file);
  
                 XmlNode root = xmlDoc.DocumentElement;
                 if (root != null)//first check for the root element
@@ -63,7 +62,7 @@ namespace CDISC_DataPalette
                     return null;
                 }
                 //attributes for odm
-                if (!root.Attributes.GetNamedItem("FileOID").Value.Equals(null))
+                if (root.Attributes.GetNamedItem("FileOID") != null)
                     ODM.FileOID.OID = root.Attributes.GetNamedItem("FileOID").Value;
                 else
                 {
@@ -73,10 +72,10 @@ namespace CDISC_DataPalette
                 }
 
 
-                // Every ODM attribute read below is required. GetNamedItem returns null when the
-                // attribute is absent, and the resulting exception falls through to the outer
-                // catch, which returns null silently.
-                if (!root.Attributes.GetNamedItem("FileType").Value.Equals(null))
+                // FileOID, FileType and CreationDateTime are required: GetNamedItem returns null
+                // when one is absent, and its message is shown. Description is optional and reads
+                // as empty when absent.
+                if (root.Attributes.GetNamedItem("FileType") != null)
                     ODM.ODM_FileType.FileType_ = root.Attributes.GetNamedItem("FileType").Value;
                 else
                 {
@@ -84,15 +83,15 @@ namespace CDISC_DataPalette
                         MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return null;
                 }
-                if (!root.Attributes.GetNamedItem("Description").Value.Equals(null))
-                    ODM.Description = root.Attributes.GetNamedItem("Description").Value;
+                if (!((XmlElement)root).GetAttribute("Description").Equals(null))
+                    ODM.Description = ((XmlElement)root).GetAttribute("Description");
                 else
                 {
                     MessageBox.Show(Messages.Null_ODM_Desc, Messages.Invalid_XML,
                         MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return null;
                 }
-                if (!root.Attributes.GetNamedItem("CreationDateTime").Value.Equals(null))
+                if (root.Attributes.GetNamedItem("CreationDateTime") != null)
                     ODM.CreationDateTime.DateTime = root.Attributes.GetNamedItem("CreationDateTime").Value;
                 else
                 {
@@ -132,7 +131,7 @@ namespace CDISC_DataPalette
 
                                         XmlNodeList nodeLst1 = childNode.ChildNodes;
                                         //go through children of MetaDataVersion 
-                                        foreach (XmlElement chEle in nodeLst1)
+                                        foreach (XmlNode chEle in nodeLst1)
                                         {
                                             // Definitions are merged into placeholders created by
                                             // earlier refs. For that reason a Protocol must come
@@ -150,9 +149,11 @@ namespace CDISC_DataPalette
                                                             SE = new StudyEvent();
 
                                                             SE.StudyEventOID_Attr.OIDref = protocolNode.Attributes.GetNamedItem("StudyEventOID").Value.ToString();
-                                                            // A non-numeric or missing OrderNumber throws, which
-                                                            // the inner catch reports as a parse error.
-                                                            SE.OrderNumber = Int32.Parse(protocolNode.Attributes.GetNamedItem("OrderNumber").Value);
+                                                            // OrderNumber is optional and stays 0 when absent. A
+                                                            // non-numeric one throws, which the inner catch
+                                                            // reports as a parse error.
+                                                            if (protocolNode.Attributes.GetNamedItem("OrderNumber") != null)
+                                                                SE.OrderNumber = Int32.Parse(protocolNode.Attributes.GetNamedItem("OrderNumber").Value);
                                                             SE.Mandatory_Attr.yesORno = protocolNode.Attributes.GetNamedItem("Mandatory").Value.ToString();
                                                             // One placeholder StudyEvent per StudyEventRef,
                                                             // keyed by StudyEventOID, is filled in later by the
@@ -260,9 +261,11 @@ namespace CDISC_DataPalette
                                                                 I = new Item();
                                                                 I.OIDref_Attr.OIDref = igNode.Attributes.GetNamedItem("ItemOID").Value.ToString();
                                                                 I.Mandatory_Attr.yesORno = igNode.Attributes.GetNamedItem("Mandatory").Value.ToString();
-                                                                // Int32.Parse throws on a missing or non-numeric
-                                                                // OrderNumber, failing the parse.
-                                                                I.OrderNumber = Int32.Parse(igNode.Attributes.GetNamedItem("OrderNumber").Value);
+                                                                // OrderNumber is optional and stays 0 when absent;
+                                                                // Int32.Parse throws on a non-numeric one, failing
+                                                                // the parse.
+                                                                if (igNode.Attributes.GetNamedItem("OrderNumber") != null)
+                                                                    I.OrderNumber = Int32.Parse(igNode.Attributes.GetNamedItem("OrderNumber").Value);
                                                                 //move I to IG element list
                                                                 IG.Items_Ele.Add(I);
                                                                 //move I to MEtaDataVersion
@@ -340,7 +343,9 @@ namespace CDISC_DataPalette
             }
             catch (Exception)
             {
-                // File, XML syntax and root-attribute errors all end here silently with null.
+                // File and XML syntax errors end here with a message and null.
+                MessageBox.Show(Messages.Err_Parse_XML, Messages.Invalid_XML,
+                    MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return null;
             }
             finally

@@ -6,7 +6,7 @@ namespace TalroVel.MiForms.CDISC
     public static class Messages
     {
         public const string Invalid_XML = "Invalid CDISC ODM XML file";
-        public const string Err_Parse_XML = "The study content of the ODM XML file could not be parsed.";
+        public const string Err_Parse_XML = "The ODM XML file could not be read or parsed.";
         public const string Null_FileOID = "The ODM element has no FileOID attribute.";
         public const string Null_FileType = "The ODM element has no FileType attribute.";
         public const string Null_ODM_Desc = "The ODM element has no Description attribute.";

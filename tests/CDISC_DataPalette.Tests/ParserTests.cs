@@ -57,24 +57,38 @@ namespace CDISC_DataPalette.Tests
             Assert.Equal(2, mdv.ItemGroups_Ele.Count);
             Assert.Equal(3, mdv.Items_Ele.Count);
             Assert.Contains(sex, mdv.Items_Ele);
+            //the file is closed after parse
+            File.Open(StudyFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+
+            //Description and OrderNumber are optional
+            string optional = File.ReadAllText(StudyFile).Replace(" Description=\"Demo study metadata\"", "")
+                .Replace(" OrderNumber=\"2\"", "");
+            odm = ParseRunner.Parse(ParseRunner.Write(optional), captions);
+            Assert.Empty(captions);
+            Assert.Equal("", odm.Description);
+            mdv = odm.StudyList_Ele[0].MetaDataVersions[0];
+            Assert.Equal(0, mdv.StudyEvents[1].OrderNumber);
+            Assert.Equal(0, mdv.StudyEvents[0].CRF_Ele[0].ItemGroups_Ele[0].Items_Ele[1].OrderNumber);
         }
 
         [Fact]
-        public void RefusesWhatIsNotAnOdmFileWithoutMessage()
+        public void RefusesWhatIsNotAnOdmFile()
         {
-            string noDescription = "<ODM FileOID=\"F.1\" FileType=\"Snapshot\" CreationDateTime=\"2026-01-01\"/>";
+            List<string> captions = new List<string>();
+            Assert.Null(ParseRunner.Parse(ParseRunner.Write("<Study OID=\"S.1\"/>"), captions));
+            Assert.Empty(captions);
+
+            //unreadable files are refused with a message
             string[] paths =
             {
-                ParseRunner.Write("<Study OID=\"S.1\"/>"),
                 ParseRunner.Write("<ODM FileOID=\"F.1\""),
-                ParseRunner.Write(noDescription),
                 Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "missing.xml")
             };
             foreach (string path in paths)
             {
-                List<string> captions = new List<string>();
+                captions.Clear();
                 Assert.Null(ParseRunner.Parse(path, captions));
-                Assert.Empty(captions);
+                Assert.Equal(new[] { Messages.Invalid_XML }, captions);
             }
         }
 
