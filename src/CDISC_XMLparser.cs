@@ -30,7 +30,7 @@ namespace CDISC_DataPalette
             CaseReportForm CRF = new CaseReportForm();
             ItemGroup IG = new ItemGroup();
             Item I = new Item();
-            string orgrPath = Environment.CurrentDirectory;
+            string originalPath = Environment.CurrentDirectory;
             try
             {
                 // Changes the process-wide working directory to the file's folder. The finally
@@ -129,9 +129,9 @@ namespace CDISC_DataPalette
                                         MDV.OID_Attr.OID = childNode.Attributes.GetNamedItem("OID").Value.ToString();
                                         MDV.Name_Attr.Name = childNode.Attributes.GetNamedItem("Name").Value.ToString();
 
-                                        XmlNodeList nodeLst1 = childNode.ChildNodes;
+                                        XmlNodeList childOfMDV = childNode.ChildNodes;
                                         //go through children of MetaDataVersion 
-                                        foreach (XmlNode chEle in nodeLst1)
+                                        foreach (XmlNode chEle in childOfMDV)
                                         {
                                             // Definitions are merged into placeholders created by
                                             // earlier refs. For that reason a Protocol must come
@@ -350,7 +350,7 @@ namespace CDISC_DataPalette
             }
             finally
             {
-                Environment.CurrentDirectory = orgrPath;
+                Environment.CurrentDirectory = originalPath;
             }
             return ODM;
         }//parse
