@@ -113,11 +113,10 @@ namespace CDISC_DataPalette
                         {
                             if (node.Name.Equals("Study"))
                             {
-                                XmlNode sNode = node;
                                 Stud = new Study();
                                 // Each Study starts a fresh Study object; a missing OID attribute
                                 // throws and aborts the whole parse.
-                                Stud.OID.OID = sNode.Attributes.GetNamedItem("OID").Value.ToString();
+                                Stud.OID.OID = node.Attributes.GetNamedItem("OID").Value.ToString();
 
                                 XmlNodeList childOfStud = node.ChildNodes;
                                 //go through children of Study
@@ -386,7 +385,6 @@ namespace CDISC_DataPalette
         /// </summary>
         public void UpdateLists(OperationalDataModel ODM)
         {
-            int StudyNum = 0;
             //************************** **************************************
             //**** Has to be at end  otherwise incomplete data will be moved and may generate an exception
 
@@ -395,17 +393,12 @@ namespace CDISC_DataPalette
 
             if (ODM.StudyList_Ele.Count > 0)
             {
-                Study stud = ODM.StudyList_Ele[StudyNum];
-                MetaDataVersion mdv;
-
-                foreach (Study S in ODM.StudyList_Ele)
+                foreach (Study stud in ODM.StudyList_Ele)
                 {
-                    stud = S;
                     //for every Study
 
-                    foreach (MetaDataVersion M in stud.MetaDataVersions)
+                    foreach (MetaDataVersion mdv in stud.MetaDataVersions)
                     {
-                        mdv = M;
                         //for every MetadataVersion within study
 
 
