@@ -354,7 +354,7 @@ namespace CDISC_DataPalette
             return ODM;
         }//parse
         /// <summary>
-        /// Nothing in the shown code calls this method. The string Remove result is discarded, so
+        /// Nothing calls this method. The string Remove result is discarded, so
         /// the OID is left unchanged.
         /// </summary>
         private void TrimIG_OIDs(bool OpenClinicaXML, MetaDataVersion mdv)
